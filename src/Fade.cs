@@ -15,8 +15,8 @@ public class Fade : MonoBehaviour {
 	}
 	
 	IEnumerator Fadee(){
-		// With target 1 the alpha keeps rising and never drops below zero.
-		while (image.color.a >= 0) {
+		// Runs until the alpha is within 0.01 of the target.
+		while (Mathf.Abs(image.color.a - target) > 0.01f) {
 			image.color = Color.Lerp(image.color,new Color(image.color.r,image.color.g,image.color.b,target),2 * Time.deltaTime);
 			yield return new WaitForEndOfFrame();
 		}
