@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using static Scene;
 
 public static class Scene {
 
@@ -12,22 +13,25 @@ public static class Scene {
 		if (parent != null) g.transform.parent = parent;
 		return g;
 	}
-	public static T Add<T>(string name, Transform parent = null) where T : Component, new() { return Obj(name, parent).AddComponent<T>(); }
+	public static T Add<T>(string name, Transform parent = null) where T : Component, new() => Obj(name, parent).AddComponent<T>();
 	public static GameObject Prefab(string name) { GameObject g = Obj(name); g.SetActive(false); return g; }
-	public static BoxCollider Box(GameObject g, float x, float y, float z, bool trigger) {
+	public static void Box(GameObject g, float x, float y, float z, bool trigger) {
 		var b = g.AddComponent<BoxCollider>();
 		b.size = new Vector3(x, y, z);
 		b.isTrigger = trigger;
-		return b;
 	}
-	public static Transform At(Transform t, float x, float z) { t.localPosition = new Vector3(x, 0, z); return t; }
+	public static Transform Place(string name, Transform parent, float x, float z) {
+		Transform t = Obj(name, parent).transform;
+		t.localPosition = new Vector3(x, 0, z);
+		return t;
+	}
 	public static T UI<T>(string name, Transform parent = null) where T : Component, new() {
 		GameObject g = Obj(name, parent);
 		g.AddComponent<RectTransform>();
 		return g.AddComponent<T>();
 	}
 
-	/// <summary>A road piece prefab: a trigger over it, the decoration places, and a destroyer one length ahead.</summary>
+	// A road piece prefab: a trigger over it, the decoration places, and a destroyer one length ahead.
 	public static Segment Piece(string name, float length) {
 		GameObject g = Prefab(name);
 		g.tag = "Segment";
@@ -35,16 +39,16 @@ public static class Scene {
 		s.length = length;
 		s.spawnAmbient = true;
 		Box(g, 10, 4, length, true);
-		s.housePos = At(Obj("HousePos", g.transform).transform, -9, 0);
-		s.ambientPos = Enumerable.Range(0, 3).Select(i => At(Obj("AmbientPos", g.transform).transform, 8, 3 * i - 3)).ToList();
-		s.streetAmbientPos = new[] { At(Obj("StreetPos", g.transform).transform, 6, 0), At(Obj("StreetPos", g.transform).transform, -6, 0) };
-		var d = Add<SegmentDestroyer>("Destroyer", g.transform);
-		At(d.transform, 0, length);
+		s.housePos = Place("HousePos", g.transform, -9, 0);
+		s.ambientPos = Enumerable.Range(0, 3).Select(i => Place("AmbientPos", g.transform, 8, 3 * i - 3)).ToList();
+		s.streetAmbientPos = new[] { Place("StreetPos", g.transform, 6, 0) };
+		Transform d = Place("Destroyer", g.transform, 0, length);
+		d.gameObject.AddComponent<SegmentDestroyer>();
 		Box(d.gameObject, 10, 4, 1, true);
 		return s;
 	}
 
-	/// <summary>The Game scene's road, car and tutorial; returns the player.</summary>
+	// The Game scene's road, car and tutorial; returns the player.
 	public static Player Game() {
 		GameObject coin = Prefab("Bolt");
 		coin.AddComponent<RoadBolt>();
@@ -52,26 +56,33 @@ public static class Scene {
 		coin.AddComponent<MeshRenderer>();
 		coin.AddComponent<AudioSource>();
 		GameObject parked = Prefab("ParkedCar");
-		parked.AddComponent<Car>().speed = 6;
+		parked.AddComponent<Car>();
 		Obj("ToDestroy", parked.transform);
 		var tram = Prefab("Tram").AddComponent<Car>();
 		tram.speed = 8;
+		tram.gameObject.tag = "Tram";
 
-		Segment road = Piece("Road", 10), cross = Piece("CrossRoad", 14), river = Piece("River", 12), tramRoad = Piece("TramRoad", 12);
-		Obj("CarSpawnLeft", cross.transform);
-		Obj("CarSpawnRight", cross.transform);
-		Add<TramSpawner>("TramSpawner", tramRoad.transform).tram = tram.transform;
-		At(tramRoad.transform.FindChild("TramSpawner"), 12, 0);
-		Transform[] grass = { Prefab("Grass").transform }, street = { Prefab("Lamp").transform };
-		foreach (Segment s in new[] { road, cross, river, tramRoad }) {
-			s.roadLength = 10; s.crossLength = 14; s.riverLength = 12; s.tramLength = 12;
-			s.road = road.transform; s.crossRoad = cross.transform; s.river = river.transform; s.tramRoad = tramRoad.transform;
-			s.bolt = coin.transform;
-			s.cars = new[] { parked.transform };
-			s.grassAmbient = grass;
-			s.streetAmbient = street;
+		// Two sets of templates, each naming the other's: a field naming its own prefab would point at
+		// the clone, as in Unity.
+		var sets = new Segment[2][];
+		for (int k = 0; k < 2; k++) {
+			sets[k] = new[] { Piece("Road", 10), Piece("CrossRoad", 14), Piece("River", 12), Piece("TramRoad", 12) };
+			Obj("CarSpawnLeft", sets[k][1].transform);
+			Obj("CarSpawnRight", sets[k][1].transform);
+			Place("TramSpawner", sets[k][3].transform, 12, 0).gameObject.AddComponent<TramSpawner>().tram = tram.transform;
 		}
-		UnityEngine.Object.Instantiate(road.gameObject, Vector3.zero, Quaternion.identity);
+		Transform[] grass = { Prefab("Grass").transform }, street = { Prefab("Lamp").transform };
+		for (int k = 0; k < 2; k++)
+			foreach (Segment s in sets[k]) {
+				Segment[] other = sets[1 - k];
+				s.roadLength = 10; s.crossLength = 14; s.riverLength = 12; s.tramLength = 12;
+				s.road = other[0].transform; s.crossRoad = other[1].transform; s.river = other[2].transform; s.tramRoad = other[3].transform;
+				s.bolt = coin.transform;
+				s.cars = new[] { parked.transform };
+				s.grassAmbient = grass;
+				s.streetAmbient = street;
+			}
+		UnityEngine.Object.Instantiate(sets[0][0].gameObject, Vector3.zero, Quaternion.identity);
 
 		GameObject car = Obj("Car");
 		car.tag = "Player";
@@ -95,13 +106,13 @@ public static class Scene {
 		return player;
 	}
 
-	/// <summary>The car shop over the saved game's five cars.</summary>
+	// The car shop over the saved game's five cars.
 	public static Store Shop() {
 		var store = Add<Store>("Store");
 		store.container = Obj("Container").transform;
 		store.dist = 5;
 		store.carNames = new[] { "Hatch", "Taxi", "Van", "Sport", "Bus" };
-		store.cars = store.carNames.Select((n, i) => At(Obj(n, store.container).transform, 5 * i, 0)).ToArray();
+		store.cars = store.carNames.Select((n, i) => Place(n, store.container, 5 * i, 0)).ToArray();
 		foreach (Transform c in store.cars) { c.gameObject.AddComponent<MeshRenderer>(); c.gameObject.AddComponent<Animation>(); }
 		store.buyButton = Obj("Buy");
 		store.playButton = Obj("Play");
@@ -115,19 +126,21 @@ public static class Scene {
 		return store;
 	}
 
-	/// <summary>The UI prefab of the gift: a sound, the "Money" label and coins that fly off.</summary>
+	// The UI prefab of the gift: a sound, the "Money" label and coins that fly off.
 	public static Transform GiftMoney() {
 		GameObject g = Prefab("GiftMoney");
 		var rt = g.AddComponent<RectTransform>();
 		g.AddComponent<AudioSource>();
 		UI<Text>("Money", rt);
-		for (int i = 0; i < 3; i++) {
-			UI<UIBolt>("UIBolt", rt).gameObject.AddComponent<Animation>();
-		}
+		for (int i = 0; i < 3; i++) UI<UIBolt>("UIBolt", rt).gameObject.AddComponent<Animation>();
 		return rt;
 	}
 
-	public static void Touch(TouchPhase phase, float x) { Input.touches = new[] { new UnityEngine.Touch { phase = phase, position = new Vector2(x, 800) } }; }
+	// A finger at x for one frame.
+	public static void Finger(float x, TouchPhase phase = TouchPhase.Moved) {
+		Input.touches = new[] { new Touch { phase = phase, position = new Vector2(x, 800) } };
+		Engine.Frame(1 / 30f);
+	}
 	public static void Frames(float seconds) { for (float t = 0; t < seconds; t += 1 / 30f) Engine.Frame(1 / 30f); }
 }
 
@@ -135,17 +148,16 @@ public static class Program {
 	public static void Main() {
 		Console.WriteLine("Coins at start: " + Data.s.coins);
 
-		Scene.Add<SplashScene>("Splash").Go();
+		Add<SplashScene>("Splash").Go();
 		Console.WriteLine("Splash: loaded " + Application.loadedLevelName);
 
-		Player player = Scene.Game();
+		Player player = Game();
 		var rb = player.GetComponent<Rigidbody>();
 		var pieces = new HashSet<GameObject>();
 		int coins = Data.s.coins;
 		// A tap that stays down, a swipe left at 3 s and a swipe right at 6 s, over 9 s.
 		for (int frame = 0; frame < 270; frame++) {
-			Scene.Touch(frame == 0 ? TouchPhase.Began : TouchPhase.Moved, frame < 90 ? 500 : frame < 180 ? 380 : 500);
-			Engine.Frame(1 / 30f);
+			Finger(frame < 90 || frame >= 180 ? 500 : 380, frame == 0 ? TouchPhase.Began : TouchPhase.Moved);
 			var now = new HashSet<GameObject>(GameObject.FindGameObjectsWithTag("Segment"));
 			foreach (GameObject g in now.Except(pieces)) Console.WriteLine($"Built {g.name} at z {g.transform.position.z}");
 			foreach (GameObject g in pieces.Except(now)) Console.WriteLine($"Removed {g.name} at z {g.transform.position.z}");
@@ -153,23 +165,20 @@ public static class Program {
 			if (Data.s.coins != coins) Console.WriteLine($"Coin picked up: {coins = Data.s.coins} coins");
 			if (frame % 30 == 29) Console.WriteLine($"Car at z {player.transform.position.z:0.0}, x {player.transform.position.x:0.00}, speed {rb.velocity.z:0.0}, lane {player.lane}");
 		}
-		Input.touches = new UnityEngine.Touch[0];
+		Input.touches = new Touch[0];
 
-		Store store = Scene.Shop();
+		Store store = Shop();
 		Engine.Frame(1 / 30f);
-		Scene.Touch(TouchPhase.Began, 500);
-		Engine.Frame(1 / 30f);
-		Scene.Touch(TouchPhase.Moved, 450);
-		Engine.Frame(1 / 30f);
-		Input.touches = new UnityEngine.Touch[0];
+		Finger(500, TouchPhase.Began);
+		Finger(450);
+		Input.touches = new Touch[0];
 		Console.WriteLine($"Shop: {store.carName.text}, price {store.priceText.text}");
 		store.Buy();
 		Console.WriteLine($"Bought: {store.playButton.activeSelf}, coins {Data.s.coins}");
 
-		Scene.Add<GiftEffect>("Gift").giftMoney = Scene.GiftMoney();
-		var ads = Scene.Add<VideoAds>("VideoAds");
-		ads.button = Scene.Obj("VideoButton");
-		ads.giftMoney = Scene.GiftMoney();
+		var ads = Add<VideoAds>("VideoAds");
+		ads.button = Obj("VideoButton");
+		Add<GiftEffect>("Gift").giftMoney = ads.giftMoney = GiftMoney();
 		Engine.Frame(1 / 30f);
 		Console.WriteLine("Gift: coins " + Data.s.coins);
 		ads.Check();
@@ -177,8 +186,8 @@ public static class Program {
 		ads.ShowVideo();
 		Console.WriteLine("Video watched: coins " + Data.s.coins);
 
-		var fade = Scene.Add<Fade>("Fade");
-		fade.image = Scene.UI<Image>("Black");
+		var fade = Add<Fade>("Fade");
+		fade.image = UI<Image>("Black");
 		fade.FaideIn();
 		while (fade.image.gameObject.activeSelf) Engine.Frame(1 / 30f);
 		Console.WriteLine("Fade: loaded " + Application.loadedLevelName);

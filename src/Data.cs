@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using System.Linq;
 using System.Xml.Serialization;
 
 /// <summary>
@@ -8,9 +9,7 @@ using System.Xml.Serialization;
 public class Data {
 
 	public int coins;
-	/// <summary>
-	/// A price of zero means the car is owned.
-	/// </summary>
+	// A price of zero means the car is owned.
 	public CarData[] cars;
 	public int selected;
 	public bool sound = true;
@@ -28,11 +27,7 @@ public class Data {
 	public static void Load(){
 		if (!File.Exists(file)) {
 			// A new game: no coins and only the first car owned.
-			data = new Data { cars = new CarData[5] };
-			int[] prices = {0, 250, 500, 1000, 2000};
-			for (int i = 0; i < prices.Length; i++) {
-				data.cars[i] = new CarData { price = prices[i] };
-			}
+			data = new Data { cars = new[] {0, 250, 500, 1000, 2000}.Select(p => new CarData { price = p }).ToArray() };
 			return;
 		}
 		using (FileStream f = File.OpenRead(file)) {
