@@ -90,7 +90,7 @@ public class GameTests {
 	[Theory, InlineData(false), InlineData(true)]
 	public void EachEnteredPieceBuildsOneMeetingIt(bool multiplayer) {
 		Network.isServer = multiplayer;
-		Random.seed = 4;
+		Random.seed = 1;
 		var car = Game().GetComponent<BoxCollider>();
 		GameObject piece = Pieces()[0], last = piece;
 		for (int i = 0; i < 30; i++) {
