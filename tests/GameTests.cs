@@ -50,6 +50,7 @@ public class GameTests {
 		p.canMove = true;
 		Frames(3);
 		Assert.InRange(p.GetComponent<Rigidbody>().velocity.z, 20, 21);
+		Assert.True(p.transform.position.z > 40);
 		Assert.InRange(p.GetComponent<AudioSource>().pitch, 1.95f, 2.05f);
 	}
 
