@@ -163,7 +163,7 @@ namespace UnityEngine {
 
 		internal static object Send(object target, string method, params object[] args) =>
 			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(target, args);
-		static List<T> Live<T>() => GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.comps.OfType<T>()).ToList();
+		internal static List<T> Live<T>() => GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.comps.OfType<T>()).ToList();
 		static bool Runs(MonoBehaviour b) => b != null && b.enabled && b.gameObject.activeInHierarchy;
 
 		public static void Frame(float deltaTime) {
@@ -306,7 +306,7 @@ namespace UnityEngine {
 	public class NetworkView : Component {
 		public bool isMine = true;
 		public void RPC(string name, RPCMode mode, params object[] args) {
-			foreach (NetworkView v in GameObject.all.SelectMany(g => g.comps.OfType<NetworkView>()).ToList())
+			foreach (NetworkView v in Engine.Live<NetworkView>())
 				if (v != this && !v.isMine) v.gameObject.SendMessage(name, args);
 		}
 	}
