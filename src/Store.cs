@@ -77,7 +77,9 @@ public class Store : MonoBehaviour {
 					if (selected > 0) {
 						selected -= 1;
 
-						swipeSound.Play();
+						if (Data.s.sound) {
+							swipeSound.Play();
+						}
 
 						PrepareCar();
 					}
