@@ -136,13 +136,13 @@ public class Segment : MonoBehaviour {
 			// 0 or 1 gives a crossroad, 2 a river, 3 a tram road, 4 to 7 a plain road. After a
 			// crossroad, a draw of 3 to 7 rules out two crossroads in a row.
 			int a = Random.Range(0,8);
-			if (lwi) {
+			if (lastWasCrossRoad) {
 				a = Random.Range(3,8);
-				lwi = false;
+				lastWasCrossRoad = false;
 			}
 
 			if (a < 2) {
-				lwi = true;
+				lastWasCrossRoad = true;
 			}
 
 			if (Network.isClient || Network.isServer) {
@@ -194,5 +194,5 @@ public class Segment : MonoBehaviour {
 	/// <summary>
 	/// True when the last piece built was a crossroad.
 	/// </summary>
-	public static bool lwi = false;
+	public static bool lastWasCrossRoad = false;
 }

@@ -19,7 +19,7 @@ public class GameTests {
 		File.Delete(Path.Combine(Application.persistentDataPath, "save.xml"));
 		Data.Load();
 		Input.touches = new Touch[0];
-		Network.isServer = Player.multiplayer = Segment.lwi = Segment.lastWasParked = false;
+		Network.isServer = Player.multiplayer = Segment.lastWasCrossRoad = Segment.lastWasParked = false;
 		Advertisement.result = ShowResult.Finished;
 	}
 
