@@ -14,7 +14,7 @@ public class Fade : MonoBehaviour {
 
 	}
 	
-	IEnumerator Fadee(){
+	IEnumerator FadeToTarget(){
 		// Runs until the alpha is within 0.01 of the target.
 		while (Mathf.Abs(image.color.a - target) > 0.01f) {
 			image.color = Color.Lerp(image.color,new Color(image.color.r,image.color.g,image.color.b,target),2 * Time.deltaTime);
@@ -31,7 +31,7 @@ public class Fade : MonoBehaviour {
 
 	public void FaideIn(){
 		target = 1;
-		StartCoroutine("Fadee");
+		StartCoroutine("FadeToTarget");
 	}
 
 }
