@@ -60,12 +60,11 @@ public class Segment : MonoBehaviour {
 
 	IEnumerator SpawnAmbient(){
 
-		GameObject house = (Resources.Load("Houses/h ("+Random.Range(1,33)+")") as GameObject);
+		GameObject house = Resources.Load("Houses/h ("+Random.Range(1,33)+")") as GameObject;
 
-		Transform h = house.transform;
 		yield return new WaitForEndOfFrame();
-		Transform hou = Instantiate(h,housePos.position,Quaternion.Euler(0,-90,0)) as Transform;
-		hou.transform.parent = transform;
+		Transform hou = Instantiate(house.transform,housePos.position,Quaternion.Euler(0,-90,0)) as Transform;
+		hou.parent = transform;
 		yield return new WaitForEndOfFrame();
 
 		// Two or three grass props; each used position is removed so props never overlap.
@@ -78,7 +77,7 @@ public class Segment : MonoBehaviour {
 
 			Transform h2 = Instantiate(grassAmbient[Random.Range(0,grassAmbient.Length)],ambientPos[a].position,Quaternion.Euler(0,-90,0)) as Transform;
 			ambientPos.RemoveAt(a);
-			h2.transform.parent = transform;
+			h2.parent = transform;
 			yield return new WaitForEndOfFrame();
 		}
 
@@ -161,7 +160,7 @@ public class Segment : MonoBehaviour {
 				}
 
 				if (a > 3) {
-					inst = Network.Instantiate((Resources.Load("Road") as GameObject),new Vector3(0,0,transform.position.z + length/2 + roadLength/2),Quaternion.identity,0) as Transform;
+					inst = Network.Instantiate(Resources.Load("Road") as GameObject,new Vector3(0,0,transform.position.z + length/2 + roadLength/2),Quaternion.identity,0) as Transform;
 				}
 				if (a == 2) {
 					inst = Network.Instantiate(river,new Vector3(0,0,transform.position.z + length/2 + riverLength/2),Quaternion.identity,0) as Transform;
@@ -174,7 +173,7 @@ public class Segment : MonoBehaviour {
 				}
 				
 				if (a > 3) {
-					Instantiate((Resources.Load("Road") as GameObject),new Vector3(0,0,transform.position.z + length/2 + roadLength/2),Quaternion.identity);
+					Instantiate(Resources.Load("Road") as GameObject,new Vector3(0,0,transform.position.z + length/2 + roadLength/2),Quaternion.identity);
 				}
 
 
